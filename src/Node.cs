@@ -92,9 +92,8 @@ namespace Project_1
                 // Lifetime is restarted for the next hop, overwriting the LIFETIMEPACKET + 1 set
                 // by the caller.
                 packet.LifeTime = Cons.LIFETIMEPACKET;
-                // PacketLocation is set to the sender's ID, not the parent's, so it names the last
-                // node the packet left.
-                packet.PacketLocation = nodeID;
+                // PacketLocation names the node that now holds the packet.
+                packet.PacketLocation = parrent[0].nodeID;
                 Console.WriteLine("Packet " + storage[0].PacketID.ToString() + " was sent from " + nodeID.ToString() + " to " + parrent[0].nodeID.ToString() + "!");
                 storage.RemoveAt(0);
             }

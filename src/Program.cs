@@ -315,8 +315,7 @@ namespace Project_1
         {
             foreach (Packet item in packetNet)
             {
-                // A packet is dropped by TTL at the index given by PacketLocation, which must
-                // still match a node holding it.
+                // PacketLocation is the node holding the packet, so it is dropped from there.
                 if (isDropPacket(item) && item.PacketStatus == PacketStatus.StillAtNode)
                     topology.Topo[item.PacketLocation].DropPacketByTTL(item);
                
