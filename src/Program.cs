@@ -291,11 +291,9 @@ namespace Project_1
 
                 for (int i = 0; i < item.Way.Count; i ++)
                 {
-                    // Node IDs start at 0 and Topo is in ID order, so Way[i] - 1 indexes the node
-                    // one below the visited ID. An ID of 0 would give index -1, so Way must never
-                    // hold node 0.
-                    topology.Topo[item.Way[i] - 1].Latancy += item.TimeForWay[i];
-                    topology.Topo[item.Way[i] - 1].TotalCompletePacket ++;
+                    // Topo is in ID order from 0, so Way[i] indexes the node the hop was spent at.
+                    topology.Topo[item.Way[i]].Latancy += item.TimeForWay[i];
+                    topology.Topo[item.Way[i]].TotalCompletePacket ++;
                 }
 
 
@@ -394,8 +392,7 @@ namespace Project_1
 					if (packetNet[packetNet.IndexOf(topology.Topo[topology.Topo.Count - 1].Storage[0])].PacketStatus == PacketStatus.StillAtNode)
 					{
 
-						// Node 0 is never added to Way, which keeps the Way[i] - 1 index in
-						// CompletePacket at 0 or above.
+						// Node 0 is never added to Way, so Way and TimeForWay stay the same length.
 						if (topology.Topo[topology.Topo.Count - 1].Parrent[0].NodeID != 0)
                         {
 							topology.Topo[topology.Topo.Count - 1].Storage[0].Way.Add(topology.Topo[topology.Topo.Count - 1].Parrent[0].NodeID);
@@ -429,9 +426,7 @@ namespace Project_1
                         {
 							topology.Topo[Cons.DIVIDER].Storage[0].Way.Add(topology.Topo[Cons.DIVIDER].Parrent[0].NodeID);
 						}
-						// This branch stores the remaining lifetime, not the elapsed time used in
-						// the last-node branch above.
-						topology.Topo[Cons.DIVIDER].Storage[0].TimeForWay.Add(packetNet[packetNet.IndexOf(topology.Topo[Cons.DIVIDER].Storage[0])].LifeTime);
+						topology.Topo[Cons.DIVIDER].Storage[0].TimeForWay.Add(Cons.LIFETIMEPACKET - packetNet[packetNet.IndexOf(topology.Topo[Cons.DIVIDER].Storage[0])].LifeTime);
 					}
 					packetNet[packetNet.IndexOf(topology.Topo[Cons.DIVIDER].Storage[0])].LifeTime = Cons.LIFETIMEPACKET + 1;
 					topology.Topo[Cons.DIVIDER].SendPacket(topology.Topo[Cons.DIVIDER].Storage[0]);
