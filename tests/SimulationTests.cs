@@ -1,0 +1,199 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Xunit;
+
+namespace Project_1.Tests
+{
+    // One class, so the tests that share Cons and Program.packetNet never run in parallel.
+    public class SimulationTests
+    {
+        [Fact]
+        public void MainWritesOneConsistentLinePerRunOfEachSweep()
+        {
+            Reset();
+            string dir = Directory.CreateTempSubdirectory().FullName;
+            string home = Directory.GetCurrentDirectory();
+            TextWriter console = Console.Out;
+            Directory.SetCurrentDirectory(dir);
+            Console.SetOut(TextWriter.Null);
+            try
+            {
+                typeof(Program).Assembly.EntryPoint.Invoke(null, BindingFlags.DoNotWrapExceptions, null, new object[] { new string[0] }, null);
+            }
+            catch (InvalidOperationException e) when (e.TargetSite.Name == nameof(Console.ReadKey))
+            {
+            }
+            finally
+            {
+                Console.SetOut(console);
+                Directory.SetCurrentDirectory(home);
+            }
+
+            foreach ((string file, int runs) in new[] { ("GENERATEPACKETRATIO.txt", 101), ("TTL.txt", 16), ("Queuesize.txt", 17) })
+            {
+                string[] lines = File.ReadAllLines(Path.Combine(dir, file));
+                Assert.Equal(runs, lines.Length);
+                foreach (string line in lines)
+                {
+                    string[] field = line.Split('\t');
+                    Assert.Equal(8, field.Length);
+                    int[] count = field.Skip(2).Select(int.Parse).ToArray();
+                    Assert.Equal(count[0] + count[1], count[2]);
+                    Assert.Equal(count[5], count[3] + count[2] + count[4]);
+                    Assert.Equal((float)count[3] / count[5], float.Parse(field[0]));
+                }
+            }
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void TopologyLinksNodesInRangeAndGivesEachOneParentAHopCloser()
+        {
+            Reset();
+            Topology topology = new Topology();
+            topology.AddNewTopo(Cons.NUMNODE);
+            foreach (Node node in topology.Topo)
+            {
+                topology.AddNeibour(node);
+            }
+            topology.SortTopoNodeAndCalculateHopCount();
+            foreach (Node node in topology.Topo)
+            {
+                topology.AddParrent(node);
+            }
+            topology.CheckDisputeChannel();
+
+            List<Node> nodes = topology.Topo;
+            Assert.Equal(9, nodes.Select(n => (n.Location.XAxis, n.Location.YAxis)).Distinct().Count());
+            Assert.All(nodes, n => Assert.True(n.Location.XAxis % 10 == 0 && n.Location.YAxis % 10 == 0 && n.Location.XAxis <= 20 && n.Location.YAxis <= 20));
+            foreach (Node a in nodes)
+            {
+                foreach (Node b in nodes)
+                {
+                    int dx = a.Location.XAxis - b.Location.XAxis, dy = a.Location.YAxis - b.Location.YAxis;
+                    Assert.Equal(a != b && dx * dx + dy * dy <= 15 * 15, a.Neibour.Contains(b));
+                }
+            }
+
+            Dictionary<Node, int> hops = new Dictionary<Node, int> { [nodes[0]] = 0 };
+            Queue<Node> queue = new Queue<Node>(new[] { nodes[0] });
+            while (queue.Count > 0)
+            {
+                Node v = queue.Dequeue();
+                foreach (Node t in v.Neibour.Where(t => !hops.ContainsKey(t)))
+                {
+                    hops[t] = hops[v] + 1;
+                    queue.Enqueue(t);
+                }
+            }
+            foreach (Node node in nodes)
+            {
+                Assert.Equal(hops[node], node.HopCount);
+                Node parent = Assert.Single(node.Parrent);
+                if (node.NodeID == 0)
+                {
+                    Assert.Same(node, parent);
+                }
+                else
+                {
+                    Assert.Contains(parent, node.Neibour);
+                    Assert.Equal(node.HopCount - 1, parent.HopCount);
+                }
+            }
+        }
+
+        [Fact]
+        public void SentPacketIsHeldAndDroppedByTtlAtTheParent()
+        {
+            Reset();
+            Topology topology = Chain(3);
+            Node sender = topology.Topo[2], parent = topology.Topo[1];
+            sender.AddNewPacket();
+            Packet packet = sender.Storage[0];
+
+            sender.SendPacket(packet);
+            Assert.Same(packet, Assert.Single(parent.Storage));
+            Assert.Equal(parent.NodeID, packet.PacketLocation);
+
+            packet.LifeTime = 0;
+            Call("CheckDroppedPacketByTTL", topology);
+            Assert.Empty(parent.Storage);
+            Assert.Equal(PacketStatus.DroppedByTTL, packet.PacketStatus);
+        }
+
+        [Fact]
+        public void SendToAParentOverChannelSizeDropsThePacketByStorage()
+        {
+            Reset();
+            Cons.CHANNELSIZE = 1;
+            Topology topology = Chain(3);
+            Node sender = topology.Topo[2], parent = topology.Topo[1];
+            parent.AddNewPacket();
+            parent.AddNewPacket();
+            sender.AddNewPacket();
+            Packet packet = sender.Storage[0];
+
+            sender.SendPacket(packet);
+            Assert.Empty(sender.Storage);
+            Assert.Equal(2, parent.Storage.Count);
+            Assert.Equal(PacketStatus.DroppedByStorage, packet.PacketStatus);
+        }
+
+        [Fact]
+        public void CompletedPacketCreditsTheSlotsWaitedToEachNodeOnItsWay()
+        {
+            Reset();
+            Cons.NUMNODE = 3;
+            Topology topology = Chain(3);
+            topology.Topo[2].AddNewPacket();
+            Packet packet = topology.Topo[2].Storage[0];
+
+            packet.LifeTime = Cons.LIFETIMEPACKET - 3;
+            Cons.TIMESLOT = 3; // the last node, 2, sends to 1
+            Call("SendPacket", topology);
+            packet.LifeTime = Cons.LIFETIMEPACKET - 2;
+            Cons.TIMESLOT = 4; // node 1 sends to 0
+            Call("SendPacket", topology);
+            Call("CompletePacket", topology);
+
+            Assert.Equal(new[] { 0.0, 2, 3 }, topology.Topo.Select(n => n.Latancy));
+        }
+
+        static void Reset()
+        {
+            Cons.NODEDISTANCE = 10;
+            Cons.COMMUNICATIONRANGE = 15;
+            Cons.CHANNELSIZE = 4;
+            Cons.TIMESLOT = 0;
+            Cons.TIMEENDPROGRAM = 100;
+            Cons.GRIDWIDTH = 3;
+            Cons.GRIDHEIGHT = 3;
+            Cons.PACKETID = 0;
+            Cons.LIFETIMEPACKET = 10;
+            Cons.NUMNODE = 9;
+            Program.packetNet.Clear();
+        }
+
+        // Node i has node i - 1 as its parent; node 0 is its own.
+        static Topology Chain(int count)
+        {
+            Topology topology = new Topology();
+            for (int i = 0; i < count; i++)
+            {
+                Node node = new Node();
+                node.NodeID = i;
+                node.Parrent.Add(i == 0 ? node : topology.Topo[i - 1]);
+                topology.Topo.Add(node);
+            }
+            return topology;
+        }
+
+        static void Call(string method, Topology topology)
+        {
+            typeof(Program).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { topology });
+        }
+    }
+}
