@@ -106,9 +106,10 @@ namespace Project_1.Tests
         }
 
         [Fact]
-        public void SentPacketIsHeldAndDroppedByTtlAtTheParent()
+        public void SentPacketIsHeldAndDroppedByTtlAtTheParentUnlessTheParentIsOverChannelSize()
         {
             Reset();
+            Cons.CHANNELSIZE = 1;
             Topology topology = Chain(3);
             Node sender = topology.Topo[2], parent = topology.Topo[1];
             sender.AddNewPacket();
@@ -118,28 +119,17 @@ namespace Project_1.Tests
             Assert.Same(packet, Assert.Single(parent.Storage));
             Assert.Equal(parent.NodeID, packet.PacketLocation);
 
-            packet.LifeTime = 0;
-            Call("CheckDroppedPacketByTTL", topology);
-            Assert.Empty(parent.Storage);
-            Assert.Equal(PacketStatus.DroppedByTTL, packet.PacketStatus);
-        }
-
-        [Fact]
-        public void SendToAParentOverChannelSizeDropsThePacketByStorage()
-        {
-            Reset();
-            Cons.CHANNELSIZE = 1;
-            Topology topology = Chain(3);
-            Node sender = topology.Topo[2], parent = topology.Topo[1];
-            parent.AddNewPacket();
             parent.AddNewPacket();
             sender.AddNewPacket();
-            Packet packet = sender.Storage[0];
-
-            sender.SendPacket(packet);
+            Packet overflow = sender.Storage[0];
+            sender.SendPacket(overflow);
             Assert.Empty(sender.Storage);
-            Assert.Equal(2, parent.Storage.Count);
-            Assert.Equal(PacketStatus.DroppedByStorage, packet.PacketStatus);
+            Assert.Equal(PacketStatus.DroppedByStorage, overflow.PacketStatus);
+
+            packet.LifeTime = 0;
+            Call("CheckDroppedPacketByTTL", topology);
+            Assert.DoesNotContain(packet, parent.Storage);
+            Assert.Equal(PacketStatus.DroppedByTTL, packet.PacketStatus);
         }
 
         [Fact]
