@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -13,23 +14,22 @@ namespace Project_1.Tests
         [Fact]
         public void MainWritesOneConsistentLinePerRunOfEachSweep()
         {
-            Reset();
             string dir = Directory.CreateTempSubdirectory().FullName;
-            string home = Directory.GetCurrentDirectory();
-            TextWriter console = Console.Out;
-            Directory.SetCurrentDirectory(dir);
-            Console.SetOut(TextWriter.Null);
-            try
+            // Started as its own process with input redirected, so Console.ReadKey never waits
+            // on a terminal; there it throws InvalidOperationException, the one failure allowed.
+            ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + typeof(Program).Assembly.Location + "\"");
+            start.WorkingDirectory = dir;
+            start.RedirectStandardInput = start.RedirectStandardOutput = start.RedirectStandardError = true;
+            using (Process program = Process.Start(start))
             {
-                typeof(Program).Assembly.EntryPoint.Invoke(null, BindingFlags.DoNotWrapExceptions, null, new object[] { new string[0] }, null);
-            }
-            catch (InvalidOperationException e) when (e.TargetSite.Name == nameof(Console.ReadKey))
-            {
-            }
-            finally
-            {
-                Console.SetOut(console);
-                Directory.SetCurrentDirectory(home);
+                program.StandardInput.Close();
+                program.StandardOutput.BaseStream.CopyToAsync(Stream.Null);
+                string error = program.StandardError.ReadToEnd();
+                program.WaitForExit();
+                if (program.ExitCode != 0)
+                {
+                    Assert.Matches(@"^Unhandled exception\. System\.InvalidOperationException: [^\n]*(\s+at System\.Console(Pal)?\.ReadKey\(.*)+\s+at Project_1\.Program\.Main\(", error);
+                }
             }
 
             foreach ((string file, int runs) in new[] { ("GENERATEPACKETRATIO.txt", 101), ("TTL.txt", 16), ("Queuesize.txt", 17) })
