@@ -158,10 +158,8 @@ namespace Project_1.Tests
             Cons.COMMUNICATIONRANGE = 15;
             Cons.CHANNELSIZE = 4;
             Cons.TIMESLOT = 0;
-            Cons.TIMEENDPROGRAM = 100;
             Cons.GRIDWIDTH = 3;
             Cons.GRIDHEIGHT = 3;
-            Cons.PACKETID = 0;
             Cons.LIFETIMEPACKET = 10;
             Cons.NUMNODE = 9;
             Program.packetNet.Clear();
