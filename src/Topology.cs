@@ -22,9 +22,8 @@ namespace Project_1
             {
                 Node node = new Node();
                 node.NodeID = i;
-                // The upper bound of Next is exclusive, so the last remaining grid point is never
-                // picked. NUMNODE must be below the point count, or the range becomes empty.
-                int ranPoint = r.Next(0, gridDB.SpaceMenu.Count - 1);
+                // Any remaining grid point may be picked; NUMNODE must not exceed the point count.
+                int ranPoint = r.Next(0, gridDB.SpaceMenu.Count);
                 node.Location = gridDB.SpaceMenu[ranPoint];
                 gridDB.SpaceMenu.RemoveAt(ranPoint);
                 topo.Add(node);
@@ -137,9 +136,8 @@ namespace Project_1
             {
               while(node.Parrent.Count != 1)
                 {
-                    // Removes random entries until one parent is left; the exclusive upper bound
-                    // means the last entry is never removed and is the one kept.
-                    int ranNode = r.Next(0, node.Parrent.Count - 1);
+                    // Removes random entries until one parent is left.
+                    int ranNode = r.Next(0, node.Parrent.Count);
                     node.Parrent.RemoveAt(ranNode);
                 }
             }
@@ -150,8 +148,8 @@ namespace Project_1
 
         }
         /// <summary>
-        /// Groups non-collector nodes that share a parent, adding each pair once to that parent's
-        /// DisputeChannel.
+        /// Groups non-collector nodes that share a parent, adding each of them once to that
+        /// parent's DisputeChannel.
         /// </summary>
         public void CheckDisputeChannel()
         {
@@ -171,12 +169,11 @@ namespace Project_1
 
                                     if (item.NodeID == item1.NodeID)
                                     {
-                                        // A pair is added only if neither node is listed yet, so a
-                                        // third child sharing the parent is never recorded.
-                                        if (!item.DisputeChannel.Contains(node) && !item.DisputeChannel.Contains(node1))
+                                        // Every ordered pair is visited, so each child sharing the
+                                        // parent is added here once, as node.
+                                        if (!item.DisputeChannel.Contains(node))
                                         {
                                             item.DisputeChannel.Add(node);
-                                            item.DisputeChannel.Add(node1);
                                         }
 
                                     }

@@ -102,7 +102,22 @@ namespace Project_1.Tests
                     Assert.Contains(parent, node.Neibour);
                     Assert.Equal(node.HopCount - 1, parent.HopCount);
                 }
+                List<Node> children = nodes.Where(n => n.NodeID != 0 && n.Parrent[0] == node).ToList();
+                Assert.Equal(children.Count > 1 ? children : new List<Node>(), node.DisputeChannel);
             }
+
+            // Three children of one parent are all contending, not only the first pair.
+            Topology star = Chain(4);
+            star.Topo.ForEach(n => n.Parrent[0] = star.Topo[0]);
+            star.CheckDisputeChannel();
+            Assert.Equal(new[] { 1, 2, 3 }, star.Topo[0].DisputeChannel.Select(n => n.NodeID));
+
+            // The last node is placed at random too, not always on the last grid point (20, 20).
+            Assert.Contains(Enumerable.Range(0, 20).Select(_ => new Topology()), t =>
+            {
+                t.AddNewTopo(Cons.NUMNODE);
+                return t.Topo[8].Location.XAxis + t.Topo[8].Location.YAxis != 40;
+            });
         }
 
         [Fact]
