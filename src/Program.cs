@@ -267,10 +267,9 @@ namespace Project_1
         {
             foreach (Node node in topology.Topo)
             {
-                // r.Next(0, 100) returns 0 to 99, so a packet is added when the draw is at most
-                // GENERATEPACKETRATIO: ratio 0 gives a 1 in 100 chance and ratio 99 or higher
-                // always adds one.
-                if(node.NodeID != 0 && node.Storage.Count < Cons.CHANNELSIZE && !(r.Next(0, 100) > Cons.GENERATEPACKETRATIO))
+                // r.Next(0, 100) returns 0 to 99, so a packet is added with a chance of
+                // GENERATEPACKETRATIO percent: never at 0, always at 100.
+                if(node.NodeID != 0 && node.Storage.Count < Cons.CHANNELSIZE && !(r.Next(0, 100) >= Cons.GENERATEPACKETRATIO))
                 {
                     node.AddNewPacket();
                     Console.WriteLine("Node " + node.NodeID.ToString() + " have new Packet!: ");
