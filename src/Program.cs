@@ -458,7 +458,7 @@ namespace Project_1
             Console.WriteLine("Total packet: " + packetNet.Count.ToString());
 
             // Gives NaN when packetNet is empty, because the float division is 0 / 0.
-            count.Performance = (float)count.CompletePacket / (float)packetNet.Count;
+            count.Performance = (float)count.CompletePacket / packetNet.Count;
             Console.WriteLine("Performance: " + count.Performance.ToString());
 
 

@@ -50,11 +50,11 @@ namespace Project_1
         bool isNeibour(Node nodeCheck1, Node nodeCheck2)
         {
             double distance;
-            distance = Math.Sqrt((double)((nodeCheck1.Location.XAxis - nodeCheck2.Location.XAxis) * (nodeCheck1.Location.XAxis - nodeCheck2.Location.XAxis)
-                + (nodeCheck1.Location.YAxis - nodeCheck2.Location.YAxis) * (nodeCheck1.Location.YAxis - nodeCheck2.Location.YAxis)));
+            distance = Math.Sqrt((nodeCheck1.Location.XAxis - nodeCheck2.Location.XAxis) * (nodeCheck1.Location.XAxis - nodeCheck2.Location.XAxis)
+                + (nodeCheck1.Location.YAxis - nodeCheck2.Location.YAxis) * (nodeCheck1.Location.YAxis - nodeCheck2.Location.YAxis));
 
 
-            if ((distance <= (double)Cons.COMMUNICATIONRANGE) && distance != 0)
+            if ((distance <= Cons.COMMUNICATIONRANGE) && distance != 0)
                 return true;
             else
                 return false;
