@@ -63,7 +63,7 @@ namespace Project_1
             // IndexOf looks up by reference, so this is the same object as packet and the
             // assignment repeats the line above.
             Program.packetNet[Program.packetNet.IndexOf(packet)].PacketStatus = PacketStatus.DroppedByTTL;
-            Console.WriteLine("Packet " + packet.PacketID.ToString() + " at Node " + packet.PacketLocation.ToString() + " was droped at TimeSlot " + Cons.TIMESLOT.ToString() + " because of time out " ); ;
+            Console.WriteLine("Packet " + packet.PacketID.ToString() + " at Node " + packet.PacketLocation.ToString() + " was droped at TimeSlot " + Cons.TIMESLOT.ToString() + " because of time out " );
         }
         public void DropPacketByStorage(Packet packet)
         {

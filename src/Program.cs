@@ -206,9 +206,8 @@ namespace Project_1
                     Cons.AVGLATANCY = CalculateLatancy(topology)/Cons.NUMNODE;
                 }
 
-                Count count = new Count();
                 Console.WriteLine();
-                count = CountPacket();
+                Count count = CountPacket();
                 if (Cons.TIMESLOT == Cons.TIMEENDPROGRAM -1)
                 {
                     sw.WriteLine(count.Performance.ToString() + '\t' + Cons.AVGLATANCY.ToString() + '\t' + count.DroppedPacketByTTL.ToString() + '\t' + count.DroppedPacketByStorage.ToString() + '\t' + count.TotalDroppedPacket.ToString() + '\t' + count.CompletePacket.ToString() + '\t' + count.StillAtNodePacket.ToString() + '\t' + packetNet.Count.ToString() );
